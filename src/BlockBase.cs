@@ -136,7 +136,7 @@ public class BlockBase : MonoBehaviour
 	{
 		// Deactivating first drops this block from blockList, so splash damage never hits itself
 		// there. Invoke still runs on an inactive object.
-		gameObject.SetActive(false);
+		this.gameObject.SetActive(false);
 
 		Invoke("SplashDamage", 0.2f);
 

@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
+using Evdanix;
 
 /// <summary>
 /// Paged intro in a row pageInterval apart; closing it the first time grants 100 gold once.

@@ -1,0 +1,68 @@
+// Stand-in for UnityEngine.SceneManagement (SceneManager.LoadScene), UnityEngine.Analytics
+// (a service: each event printed on one line) and UnityEngine.Advertisements (Unity Ads, a
+// service: ready after Initialize, a shown ad ends finished unless a test set another result).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+	public static class SceneManager
+	{
+		/// <summary>
+		/// The scene is loaded at the start of the next frame.
+		/// </summary>
+		public static void LoadScene(string sceneName) { Engine.RequestLoad(sceneName); }
+	}
+}
+
+namespace UnityEngine.Analytics
+{
+	public enum AnalyticsResult { Ok = 0 }
+
+	public static class Analytics
+	{
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+		{
+			Console.WriteLine("[analytics] " + customEventName + " " + string.Join(" ", eventData.Select(p => p.Key.Replace(" ", "") + "=" + p.Value)));
+			return AnalyticsResult.Ok;
+		}
+	}
+}
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult { Failed = 0, Skipped = 1, Finished = 2 }
+
+	public class ShowOptions
+	{
+		public Action<ShowResult> resultCallback { get; set; }
+	}
+
+	public static class Advertisement
+	{
+		/// <summary>
+		/// For a test: whether a placement is ready after Initialize, and how the next ad ends.
+		/// </summary>
+		public static bool ready = true;
+		public static ShowResult nextResult = ShowResult.Finished;
+
+		public static bool isInitialized { get; private set; }
+
+		public static void Initialize(string gameId)
+		{
+			isInitialized = true;
+			Console.WriteLine("[unityads] initialize " + gameId);
+		}
+
+		public static bool IsReady(string placementId) { return isInitialized && ready; }
+
+		public static void Show(string placementId, ShowOptions showOptions)
+		{
+			ShowResult result = nextResult;
+			nextResult = ShowResult.Finished;
+			Console.WriteLine("[unityads] show " + placementId + ": " + result);
+			if (showOptions != null && showOptions.resultCallback != null) showOptions.resultCallback(result);
+		}
+	}
+}
