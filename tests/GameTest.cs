@@ -27,6 +27,32 @@ public abstract class GameTest : IDisposable
 		UserInfoManager.showIntroFlag = UserInfoManager.showTutorialFlag = 0;
 		Evdanix.GameSoundManager.enableBGM = Evdanix.GameSoundManager.enableSound = true;
 		ZombieBase.notCollisionedZombieList.Clear();
+		UnityEngine.Advertisements.Advertisement.ResetForTest();
+		Vungle.ResetForTest();
+		GoogleMobileAds.Api.RewardBasedVideoAd.ResetForTest();
+		GooglePlayGames.PlayGamesPlatform.ResetForTest();
+		Social.Active = null;
+	}
+
+	/// <summary>
+	/// Builds a scene as Unity loads one: its objects wake once all of it is built.
+	/// </summary>
+	protected static void LoadScene(System.Action build)
+	{
+		Engine.RegisterScene("Test", build);
+		Engine.LoadFirstScene("Test");
+	}
+
+	protected static T Add<T>(GameObject go) where T : Component
+	{
+		return go.AddComponent<T>();
+	}
+
+	protected static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform);
+		return go;
 	}
 
 	public virtual void Dispose()

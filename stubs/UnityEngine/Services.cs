@@ -49,6 +49,16 @@ namespace UnityEngine.Advertisements
 
 		public static bool isInitialized { get; private set; }
 
+		/// <summary>
+		/// For a test: a new run of the SDK.
+		/// </summary>
+		public static void ResetForTest()
+		{
+			isInitialized = false;
+			ready = true;
+			nextResult = ShowResult.Finished;
+		}
+
 		public static void Initialize(string gameId)
 		{
 			isInitialized = true;
