@@ -359,7 +359,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
+					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
 					bool serialized = t.Assembly == stubs || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
 					if (!serialized) continue;
 					object value = CopyValue(f.GetValue(src), map);

@@ -119,8 +119,8 @@ namespace UnityEngine
 		private const float maxMove = 4f;
 		private const float contactSkin = 0.5f;
 
-		private static HashSet<KeyValuePair<Collider2D, Collider2D>> _contacts = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
-		private static HashSet<KeyValuePair<Collider2D, Collider2D>> _triggers = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+		private static HashSet<Pair> _contacts = new HashSet<Pair>();
+		private static HashSet<Pair> _triggers = new HashSet<Pair>();
 
 		internal static void Reset()
 		{
@@ -145,94 +145,137 @@ namespace UnityEngine
 		}
 
 		/// <summary>
+		/// A collider's place this step, worked out once.
+		/// </summary>
+		private struct Pair : IEquatable<Pair>
+		{
+			public readonly Collider2D Key;
+			public readonly Collider2D Value;
+
+			public Pair(Collider2D key, Collider2D value) { Key = key; Value = value; }
+
+			public bool Equals(Pair other) { return ReferenceEquals(Key, other.Key) && ReferenceEquals(Value, other.Value); }
+			public override int GetHashCode()
+			{
+				return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(Key) * 397 ^ System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(Value);
+			}
+		}
+
+		private class Shape
+		{
+			public Collider2D col;
+			public Rigidbody2D body;
+			public bool circle;
+			public Vector2 center;
+			public float radius;
+			public Vector2 half;
+
+			public Shape(Collider2D collider)
+			{
+				col = collider;
+				body = collider.attachedRigidbody;
+				Refresh();
+			}
+
+			public void Refresh()
+			{
+				center = col.center;
+				circle = col is CircleCollider2D;
+				if (circle) radius = ((CircleCollider2D)col).worldRadius;
+				else half = ((BoxCollider2D)col).halfSize;
+			}
+		}
+
+		/// <summary>
 		/// One fixed step: move the dynamic bodies, bounce them, then send contacts and triggers.
 		/// </summary>
 		internal static void Simulate(float dt)
 		{
-			List<Collider2D> colliders = Colliders();
-			List<Collider2D> solids = new List<Collider2D>();
-			Dictionary<Rigidbody2D, List<Collider2D>> bodies = new Dictionary<Rigidbody2D, List<Collider2D>>();
-			foreach (Collider2D col in colliders)
+			List<Shape> shapes = Colliders().ConvertAll(c => new Shape(c));
+			List<Shape> solids = new List<Shape>();
+			Dictionary<Rigidbody2D, List<Shape>> bodies = new Dictionary<Rigidbody2D, List<Shape>>();
+			foreach (Shape shape in shapes)
 			{
-				Rigidbody2D body = col.attachedRigidbody;
-				if (body != null && body.dynamic && !body._destroyed)
+				if (shape.body != null && shape.body.dynamic && !shape.body._destroyed)
 				{
-					if (!bodies.ContainsKey(body)) bodies[body] = new List<Collider2D>();
-					if (!col.isTrigger) bodies[body].Add(col);
+					if (!bodies.ContainsKey(shape.body)) bodies[shape.body] = new List<Shape>();
+					bodies[shape.body].Add(shape);
 				}
-				else if (!col.isTrigger) solids.Add(col);
+				else if (!shape.col.isTrigger) solids.Add(shape);
 			}
 
-			HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
-			foreach (KeyValuePair<Rigidbody2D, List<Collider2D>> pair in bodies)
+			HashSet<Pair> touching = new HashSet<Pair>();
+			foreach (KeyValuePair<Rigidbody2D, List<Shape>> pair in bodies)
 			{
 				Rigidbody2D body = pair.Key;
-				if (body._sleeping) continue;
-				body.velocity += gravity * body.gravityScale * dt;
-				Vector2 move = body.velocity * dt;
-				int steps = Math.Max(1, (int)Math.Ceiling(move.magnitude / maxMove));
-				for (int s = 0; s < steps; ++s)
+				if (!body._sleeping)
 				{
-					body.transform.position = (Vector2)body.transform.position + body.velocity * (dt / steps);
-					foreach (Collider2D mine in pair.Value)
+					body.velocity += gravity * body.gravityScale * dt;
+					Vector2 move = body.velocity * dt;
+					int steps = Math.Max(1, (int)Math.Ceiling(move.magnitude / maxMove));
+					for (int s = 0; s < steps; ++s)
 					{
-						CircleCollider2D circle = mine as CircleCollider2D;
-						if (circle == null) continue;
-						foreach (Collider2D other in solids)
+						body.transform.position = (Vector2)body.transform.position + body.velocity * (dt / steps);
+						foreach (Shape mine in pair.Value)
 						{
-							Vector2 normal;
-							float depth;
-							if (!CircleAgainst(circle.center, circle.worldRadius, other, out normal, out depth)) continue;
-							body.transform.position = (Vector2)body.transform.position + normal * depth;
-							float vn = Vector2.Dot(body.velocity, normal);
-							if (vn < 0) body.velocity -= normal * (2 * vn);
-							touching.Add(new KeyValuePair<Collider2D, Collider2D>(mine, other));
+							if (!mine.circle || mine.col.isTrigger) continue;
+							mine.center = mine.col.center;
+							foreach (Shape other in solids)
+							{
+								Vector2 normal;
+								float depth;
+								if (!CircleAgainst(mine.center, mine.radius, other, out normal, out depth)) continue;
+								body.transform.position = (Vector2)body.transform.position + normal * depth;
+								mine.center += normal * depth;
+								float vn = Vector2.Dot(body.velocity, normal);
+								if (vn < 0) body.velocity -= normal * (2 * vn);
+								touching.Add(new Pair(mine.col, other.col));
+							}
 						}
 					}
 				}
-				// A contact lasts while the ball stays within the skin of the other collider.
-				foreach (Collider2D mine in pair.Value)
+				foreach (Shape mine in pair.Value)
 				{
-					CircleCollider2D circle = mine as CircleCollider2D;
-					if (circle == null) continue;
-					foreach (Collider2D other in solids)
+					mine.Refresh();
+					if (!mine.circle || mine.col.isTrigger) continue;
+					// A contact lasts while the ball stays within the skin of the other collider.
+					foreach (Shape other in solids)
 					{
 						Vector2 normal;
 						float depth;
-						if (CircleAgainst(circle.center, circle.worldRadius + contactSkin, other, out normal, out depth))
-							touching.Add(new KeyValuePair<Collider2D, Collider2D>(mine, other));
+						if (CircleAgainst(mine.center, mine.radius + contactSkin, other, out normal, out depth))
+							touching.Add(new Pair(mine.col, other.col));
 					}
 				}
 			}
 			Report(_contacts, touching, "OnCollisionEnter2D", "OnCollisionExit2D", true);
 
-			HashSet<KeyValuePair<Collider2D, Collider2D>> overlapping = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
-			for (int i = 0; i < colliders.Count; ++i)
+			HashSet<Pair> overlapping = new HashSet<Pair>();
+			for (int i = 0; i < shapes.Count; ++i)
 			{
-				for (int j = i + 1; j < colliders.Count; ++j)
+				for (int j = i + 1; j < shapes.Count; ++j)
 				{
-					Collider2D a = colliders[i], b = colliders[j];
-					if (!a.isTrigger && !b.isTrigger) continue;
-					Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if (ra == null && rb == null) continue;
-					if (ra != null && ra == rb) continue;
-					if (Overlap(a, b)) overlapping.Add(new KeyValuePair<Collider2D, Collider2D>(a, b));
+					Shape a = shapes[i], b = shapes[j];
+					if (!a.col.isTrigger && !b.col.isTrigger) continue;
+					if (a.body == null && b.body == null) continue;
+					if (a.body != null && ReferenceEquals(a.body, b.body)) continue;
+					if (Overlap(a, b)) overlapping.Add(new Pair(a.col, b.col));
 				}
 			}
 			Report(_triggers, overlapping, "OnTriggerEnter2D", "OnTriggerExit2D", false);
 		}
 
-		private static void Report(HashSet<KeyValuePair<Collider2D, Collider2D>> previous, HashSet<KeyValuePair<Collider2D, Collider2D>> now, string enter, string exit, bool collision)
+		private static void Report(HashSet<Pair> previous, HashSet<Pair> now, string enter, string exit, bool collision)
 		{
-			foreach (KeyValuePair<Collider2D, Collider2D> pair in now)
-				if (!previous.Contains(pair) && !previous.Contains(new KeyValuePair<Collider2D, Collider2D>(pair.Value, pair.Key))) Send(pair, enter, collision);
-			foreach (KeyValuePair<Collider2D, Collider2D> pair in previous)
+			foreach (Pair pair in now)
+				if (!previous.Contains(pair)) Send(pair, enter, collision);
+			foreach (Pair pair in previous)
 				if (!now.Contains(pair)) Send(pair, exit, collision);
 			previous.Clear();
-			foreach (KeyValuePair<Collider2D, Collider2D> pair in now) previous.Add(pair);
+			foreach (Pair pair in now) previous.Add(pair);
 		}
 
-		private static void Send(KeyValuePair<Collider2D, Collider2D> pair, string message, bool collision)
+		private static void Send(Pair pair, string message, bool collision)
 		{
 			Collider2D a = pair.Key, b = pair.Value;
 			if (a._destroyed || b._destroyed) return;
@@ -242,18 +285,18 @@ namespace UnityEngine
 			Engine.SendToScripts(b.gameObject, message, toB);
 		}
 
-		private static bool CircleAgainst(Vector2 c, float r, Collider2D other, out Vector2 normal, out float depth)
+		private static bool CircleAgainst(Vector2 c, float r, Shape other, out Vector2 normal, out float depth)
 		{
 			normal = Vector2.zero;
 			depth = 0;
-			BoxCollider2D box = other as BoxCollider2D;
 			Vector2 closest;
 			float otherRadius = 0;
-			if (box != null)
+			if (!other.circle)
 			{
-				Vector2 bc = box.center, h = box.halfSize;
+				Vector2 bc = other.center, h = other.half;
+				if (Mathf.Abs(c.x - bc.x) >= h.x + r || Mathf.Abs(c.y - bc.y) >= h.y + r) return false;
 				closest = new Vector2(Mathf.Clamp(c.x, bc.x - h.x, bc.x + h.x), Mathf.Clamp(c.y, bc.y - h.y, bc.y + h.y));
-				if (closest == c)
+				if (closest.x == c.x && closest.y == c.y)
 				{
 					// The centre is inside the box: push out through the nearest side.
 					float dx = h.x - Mathf.Abs(c.x - bc.x), dy = h.y - Mathf.Abs(c.y - bc.y);
@@ -264,26 +307,26 @@ namespace UnityEngine
 			}
 			else
 			{
-				CircleCollider2D circle = (CircleCollider2D)other;
-				closest = circle.center;
-				otherRadius = circle.worldRadius;
+				closest = other.center;
+				otherRadius = other.radius;
 			}
-			Vector2 d = c - closest;
-			float dist = d.magnitude;
-			if (dist >= r + otherRadius) return false;
-			normal = dist > 1e-5f ? d / dist : Vector2.up;
-			depth = r + otherRadius - dist;
+			float dxc = c.x - closest.x, dyc = c.y - closest.y;
+			float sum = r + otherRadius;
+			float sq = dxc * dxc + dyc * dyc;
+			if (sq >= sum * sum) return false;
+			float dist = Mathf.Sqrt(sq);
+			normal = dist > 1e-5f ? new Vector2(dxc / dist, dyc / dist) : Vector2.up;
+			depth = sum - dist;
 			return true;
 		}
 
-		private static bool Overlap(Collider2D a, Collider2D b)
+		private static bool Overlap(Shape a, Shape b)
 		{
 			Vector2 normal;
 			float depth;
-			if (a is CircleCollider2D) return CircleAgainst(a.center, ((CircleCollider2D)a).worldRadius, b, out normal, out depth);
-			if (b is CircleCollider2D) return CircleAgainst(b.center, ((CircleCollider2D)b).worldRadius, a, out normal, out depth);
-			BoxCollider2D ba = (BoxCollider2D)a, bb = (BoxCollider2D)b;
-			Vector2 d = ba.center - bb.center, s = ba.halfSize + bb.halfSize;
+			if (a.circle) return CircleAgainst(a.center, a.radius, b, out normal, out depth);
+			if (b.circle) return CircleAgainst(b.center, b.radius, a, out normal, out depth);
+			Vector2 d = a.center - b.center, s = a.half + b.half;
 			return Mathf.Abs(d.x) < s.x && Mathf.Abs(d.y) < s.y;
 		}
 
