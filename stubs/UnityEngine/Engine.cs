@@ -176,6 +176,17 @@ namespace UnityEngine
 				if (!go._destroyed) yield return go;
 		}
 
+		/// <summary>
+		/// The root objects of the loaded scene and the kept ones, in the order they were made.
+		/// </summary>
+		public static List<GameObject> RootObjects()
+		{
+			List<GameObject> roots = new List<GameObject>();
+			foreach (GameObject go in LiveObjects())
+				if (go.transform.parent == null) roots.Add(go);
+			return roots;
+		}
+
 		private static List<Component> LiveComponents()
 		{
 			List<Component> list = new List<Component>();
