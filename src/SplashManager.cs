@@ -33,6 +33,8 @@ public class SplashManager : MonoBehaviour
 		AdManager.I.Init();
 		TableManager.Init();
 		UserInfoManager.Load();
+		GameSoundManager.enableBGM = UserInfoManager.bgmFlag == 1;
+		GameSoundManager.enableSound = UserInfoManager.soundFlag == 1;
 		GooglePlayGames.PlayGamesPlatform.Activate();
 	}
 

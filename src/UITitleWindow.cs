@@ -66,7 +66,7 @@ public class UITitleWindow : EscapeKeyProcess
 	public void OnRankButtonClick()
 	{
 		if (Social.localUser.authenticated) {
-			GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
+			GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI("LEADERBOARD_ID_PLACEHOLDER");
 		} else {
 			// Not signed in: starts an interactive login instead; the leaderboard is not shown
 			// afterwards.

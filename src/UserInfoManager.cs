@@ -59,7 +59,9 @@ public static class UserInfoManager
 			packageCardOpenedDic.Add(packageData.id, openFlag);
 		}
 
-		// Setting flags are not loaded here even though SaveSetting writes them.
+		bgmFlag = PlayerPrefs.GetInt("bgmFlag", bgmFlag);
+		soundFlag = PlayerPrefs.GetInt("soundFlag", soundFlag);
+		fxFlag = PlayerPrefs.GetInt("fxFlag", fxFlag);
 		showIntroFlag = PlayerPrefs.GetInt("showIntroFlag", showIntroFlag);
 		showTutorialFlag = PlayerPrefs.GetInt("showTutorialFlag", showTutorialFlag);
 	}

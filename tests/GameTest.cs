@@ -11,15 +11,26 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+	private readonly TextWriter _console = Console.Out;
+	private readonly StringWriter _output = new StringWriter();
 	protected readonly string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 	private readonly string _resources = Resources.root;
 
 	protected GameTest()
 	{
 		Directory.CreateDirectory(folder);
+		Console.SetOut(_output);
 		Engine.Reset();
 		Resources.UnloadUnusedAssets();
 		PlayerPrefs.filePath = Path.Combine(folder, "PlayerPrefs.txt");
+		NewRun();
+	}
+
+	/// <summary>
+	/// The statics as a new process has them.
+	/// </summary>
+	private static void NewRun()
+	{
 		UserInfoManager.bestStage = 0;
 		UserInfoManager.gold = 0;
 		UserInfoManager.packageId = 1;
@@ -55,8 +66,51 @@ public abstract class GameTest : IDisposable
 		return go;
 	}
 
+	/// <summary>
+	/// What the game and the stand-ins printed so far.
+	/// </summary>
+	protected string output { get { return _output.ToString(); } }
+
+	/// <summary>
+	/// The program's start: the host builds the scenes and runs the Splash scene.
+	/// </summary>
+	protected static void StartGame(params string[] commands)
+	{
+		Host.Start();
+		Do(commands);
+	}
+
+	protected static void Do(params string[] commands)
+	{
+		foreach (string command in commands) Host.Command(command);
+	}
+
+	/// <summary>
+	/// The program quits and starts again with the same saved data.
+	/// </summary>
+	protected void Restart(params string[] commands)
+	{
+		Do("quit");
+		Engine.Reset();
+		PlayerPrefs.filePath = PlayerPrefs.filePath;
+		NewRun();
+		StartGame(commands);
+	}
+
+	/// <summary>
+	/// Saved data as an earlier run left it.
+	/// </summary>
+	protected static void Saved(params (string key, int value)[] values)
+	{
+		foreach (var pair in values) PlayerPrefs.SetInt(pair.key, pair.value);
+		PlayerPrefs.Save();
+	}
+
+	protected static string screen { get { return Host.Show(); } }
+
 	public virtual void Dispose()
 	{
+		Console.SetOut(_console);
 		Engine.Reset();
 		Resources.root = _resources;
 		Resources.UnloadUnusedAssets();
