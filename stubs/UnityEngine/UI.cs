@@ -47,10 +47,16 @@ namespace UnityEngine.Events
 				if (call.target == null) continue;
 				MethodInfo m = call.target.GetType().GetMethod(call.methodName, BindingFlags.Instance | BindingFlags.Public);
 				if (m == null) continue;
-				m.Invoke(call.target, m.GetParameters().Length == 0 ? null : args);
+				// A handler's exception is logged and the event goes on, as in Unity.
+				try { m.Invoke(call.target, m.GetParameters().Length == 0 ? null : args); }
+				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			}
 			if (_listeners == null) return;
-			foreach (Delegate d in _listeners.ToArray()) d.DynamicInvoke(args);
+			foreach (Delegate d in _listeners.ToArray())
+			{
+				try { d.DynamicInvoke(args); }
+				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+			}
 		}
 	}
 
