@@ -21,6 +21,8 @@ public static class Host
 		Engine.SetScreen(480, 800);
 		Engine.layerNames = new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Wall", "Block", "Zombie" };
 		Physics2D.gravity = new Vector2(0, -980f);
+		// Zombies pass through zombies, the waiting leader too.
+		Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Zombie"), LayerMask.NameToLayer("Zombie"));
 		Scenes.prefabs = new Prefabs();
 		foreach (KeyValuePair<string, GameObject> pair in Scenes.prefabs.objects)
 			if (pair.Key.StartsWith("Prefabs/")) Engine.RegisterResource(pair.Key, pair.Value);
@@ -171,6 +173,8 @@ public static class Host
 		{
 			ZombieBase leader = ZombieBase.zombieList[0];
 			sb.AppendLine(string.Format("    zombies {0}, leader {1} at ({2:F0}, {3:F0})", ZombieBase.zombieList.Count, leader.state, leader.transform.position.x, leader.transform.position.y));
+			string others = string.Join("; ", ZombieBase.zombieList.Skip(1).Select(z => string.Format("{0} ({1:F0}, {2:F0})", z.state, z.transform.position.x, z.transform.position.y)));
+			if (others.Length > 0) sb.AppendLine("    others: " + others);
 		}
 		if (game.guideLine.enable)
 			sb.AppendLine(string.Format("    guide line to ({0:F0}, {1:F0})", game.guideLine.endPoint.transform.position.x, game.guideLine.endPoint.transform.position.y));

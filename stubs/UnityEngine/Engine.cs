@@ -370,7 +370,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
 					bool serialized = t.Assembly == stubs || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
 					if (!serialized) continue;
 					object value = CopyValue(f.GetValue(src), map);

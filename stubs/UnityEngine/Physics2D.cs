@@ -119,6 +119,19 @@ namespace UnityEngine
 		private const float maxMove = 4f;
 		private const float contactSkin = 0.5f;
 
+		private static readonly bool[,] _ignoredLayers = new bool[32, 32];
+
+		/// <summary>
+		/// The layer collision matrix of the project settings: colliders on the two layers never
+		/// touch or trigger.
+		/// </summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			_ignoredLayers[layer1, layer2] = _ignoredLayers[layer2, layer1] = ignore;
+		}
+
+		private static bool Ignored(Shape a, Shape b) { return _ignoredLayers[a.col.gameObject.layer, b.col.gameObject.layer]; }
+
 		private static HashSet<Pair> _contacts = new HashSet<Pair>();
 		private static HashSet<Pair> _triggers = new HashSet<Pair>();
 
@@ -127,6 +140,7 @@ namespace UnityEngine
 			_contacts.Clear();
 			_triggers.Clear();
 			gravity = new Vector2(0, -9.81f);
+			Array.Clear(_ignoredLayers, 0, _ignoredLayers.Length);
 		}
 
 		private static List<Collider2D> Colliders()
@@ -224,7 +238,7 @@ namespace UnityEngine
 							{
 								Vector2 normal;
 								float depth;
-								if (!CircleAgainst(mine.center, mine.radius, other, out normal, out depth)) continue;
+								if (Ignored(mine, other) || !CircleAgainst(mine.center, mine.radius, other, out normal, out depth)) continue;
 								body.transform.position = (Vector2)body.transform.position + normal * depth;
 								mine.center += normal * depth;
 								float vn = Vector2.Dot(body.velocity, normal);
@@ -243,7 +257,7 @@ namespace UnityEngine
 					{
 						Vector2 normal;
 						float depth;
-						if (CircleAgainst(mine.center, mine.radius + contactSkin, other, out normal, out depth))
+						if (!Ignored(mine, other) && CircleAgainst(mine.center, mine.radius + contactSkin, other, out normal, out depth))
 							touching.Add(new Pair(mine.col, other.col));
 					}
 				}
@@ -259,6 +273,7 @@ namespace UnityEngine
 					if (!a.col.isTrigger && !b.col.isTrigger) continue;
 					if (a.body == null && b.body == null) continue;
 					if (a.body != null && ReferenceEquals(a.body, b.body)) continue;
+					if (Ignored(a, b)) continue;
 					if (Overlap(a, b)) overlapping.Add(new Pair(a.col, b.col));
 				}
 			}
