@@ -85,6 +85,23 @@ public class InGameTests : GameTest
 	}
 
 	[Fact]
+	public void Stage_jump_needs_50_gold_or_a_watched_ad()
+	{
+		ToGame(("bestStage", 120), ("gold", 49));
+		Do("click JumpBuy");
+		Assert.Contains("Not enough gold.", screen);
+		Assert.True(InGameUIManager.I.stageJumpDialog.isEnable);
+
+		Do("click JumpAd");
+		Assert.Contains("[unityads] show rewardedVideo: Finished", output);
+		UntilReady();
+		Assert.Equal(50, (int)game.stage);
+		Assert.Equal(50, game.remainCreateZombieCount);
+		Assert.Equal(49, (int)UserInfoManager.gold);
+		Assert.Contains("[analytics] JumpStage JumpCount=1", output);
+	}
+
+	[Fact]
 	public void Tutorial_pages_turn_and_closing_marks_it_seen()
 	{
 		StartGame("wait 4", "click Play", "wait 1.2");
@@ -353,6 +370,7 @@ public class InGameTests : GameTest
 		ToGame();
 		PlayGamesPlatform.Instance.Authenticate(null, false);
 		NextMoveTo(30);
+		Assert.True(DG.Tweening.DOTween.IsTweening(Camera.main.transform));
 		Assert.Contains("music: none", screen);
 		Do("wait 1.2");
 		Assert.True(InGameUIManager.I.stageRestartDialog.isEnable);
