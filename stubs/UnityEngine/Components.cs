@@ -76,8 +76,6 @@ namespace UnityEngine
 			set { _controller = value; ResetToDefault(); }
 		}
 
-		public string currentStateName { get { return _state == null ? string.Empty : _state.name; } }
-
 		private void ResetToDefault()
 		{
 			_state = _controller != null && _controller.states.Count > 0 ? _controller.states[0] : null;

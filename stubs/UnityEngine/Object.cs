@@ -31,7 +31,6 @@ namespace UnityEngine
 		public override string ToString() { return name; }
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj); }
-		public static void Destroy(Object obj, float t) { Engine.Destroy(obj); }
 		public static void DontDestroyOnLoad(Object target) { Engine.Keep(target); }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
@@ -208,7 +207,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -250,7 +248,6 @@ namespace UnityEngine
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 	}
 
@@ -272,8 +269,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public int childCount { get { return _children.Count; } }
-		public Transform GetChild(int index) { return _children[index]; }
 		public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
 		public Vector3 lossyScale

@@ -21,7 +21,6 @@ namespace UnityEngine
 		public static int frameCount { get; internal set; }
 		public static float time { get { return (float)_time; } }
 		public static float unscaledTime { get { return (float)_unscaledTime; } }
-		public static float realtimeSinceStartup { get { return (float)_unscaledTime; } }
 
 		internal static void Reset()
 		{
