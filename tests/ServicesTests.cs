@@ -124,6 +124,26 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
+	public void Saved_game_picker_is_shown_and_its_result_ignored()
+	{
+		PlayGamesPlatform.Activate();
+		UserInfoManager.ShowSelectUI();
+		Assert.Contains("[playgames] saved-game picker: Select saved game", output);
+	}
+
+	[Fact]
+	public void Android_bridge_answers_default_values_off_Android_and_is_kept_across_scenes()
+	{
+		StartGame("wait 4");
+		Evdanix.AndroidManager android = Evdanix.AndroidManager.I;
+		Assert.Null(android.GetActivity());
+		Assert.Null(android.Call<string>("GetDeviceId"));
+		Do("click Play", "wait 1");
+		Assert.Same(android, Object.FindObjectOfType<Evdanix.AndroidManager>());
+		Assert.DoesNotContain("[android]", output);
+	}
+
+	[Fact]
 	public void Fade_out_ends_in_unscaled_time_calls_its_action_once_and_leaves_the_screen_black()
 	{
 		UIFadeWindow fade = null;
