@@ -19,6 +19,8 @@ public static class Host
 	public static void Start()
 	{
 		Engine.SetScreen(480, 800);
+		// One seed for every run, so the same commands give the same game.
+		UnityEngine.Random.InitState(7);
 		Engine.layerNames = new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Wall", "Block", "Zombie" };
 		Physics2D.gravity = new Vector2(0, -980f);
 		// Zombies pass through zombies, the waiting leader too.

@@ -21,7 +21,6 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(folder);
 		Console.SetOut(_output);
 		Engine.Reset();
-		UnityEngine.Random.InitState(7);
 		Resources.UnloadUnusedAssets();
 		PlayerPrefs.filePath = Path.Combine(folder, "PlayerPrefs.txt");
 		NewRun();

@@ -173,18 +173,19 @@ public class LibraryTests : GameTest
 		LoadScene(() =>
 		{
 			auto = Add<AutoStartAnimation>(new GameObject("Auto"));
-			auto.GetComponent<Animator>().runtimeAnimatorController = RuntimeAnimatorController.Parse("Create 1 once\nIdle 1 loop");
+			auto.GetComponent<Animator>().runtimeAnimatorController = RuntimeAnimatorController.Parse("Create 1 once\nIdle 2 loop");
 			auto.stateName = "Idle";
 			auto.randomStartTime = true;
 		});
 
 		AnimatorStateInfo state = auto.animator.GetCurrentAnimatorStateInfo(0);
-		Assert.True(state.IsName("Idle"));
+		Assert.Equal((2f, true), (state.length, state.loop));
 		Assert.InRange(state.normalizedTime, 0f, 0.99f);
 
 		auto.gameObject.SetActive(false);
 		auto.gameObject.SetActive(true);
-		Assert.True(auto.animator.GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+		state = auto.animator.GetCurrentAnimatorStateInfo(0);
+		Assert.Equal((2f, true), (state.length, state.loop));
 	}
 
 	public class Receiver : MonoBehaviour

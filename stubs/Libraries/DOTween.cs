@@ -10,7 +10,6 @@ using UnityEngine.UI;
 namespace DG.Tweening.Plugins.Options
 {
 	public struct VectorOptions { }
-	public struct FloatOptions { }
 	public struct ColorOptions { }
 }
 
@@ -24,7 +23,7 @@ namespace DG.Tweening.Core
 
 namespace DG.Tweening
 {
-	public enum Ease { Unset = 0, Linear = 1, InQuad = 5, OutQuad = 6, InBack = 26, OutBack = 27 }
+	public enum Ease { Linear = 1, OutQuad = 6, InBack = 26, OutBack = 27 }
 
 	public delegate void TweenCallback();
 
@@ -49,7 +48,6 @@ namespace DG.Tweening
 			switch (ease)
 			{
 				case Ease.Linear: return t;
-				case Ease.InQuad: return t * t;
 				case Ease.InBack: return t * t * ((s + 1) * t - s);
 				case Ease.OutBack: t -= 1; return t * t * ((s + 1) * t + s) + 1;
 				default: return t * (2 - t);

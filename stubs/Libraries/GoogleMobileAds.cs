@@ -25,24 +25,18 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public class Reward : EventArgs
-	{
-		public string Type { get; set; }
-		public double Amount { get; set; }
-	}
+	public class Reward : EventArgs { }
 
 	public class BannerView
 	{
 		private readonly string _adUnitId;
-		public bool loaded { get; private set; }
-		public bool shown { get; private set; }
 
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { _adUnitId = adUnitId; }
 
-		public void LoadAd(AdRequest request) { loaded = true; Console.WriteLine("[admob] banner loaded " + _adUnitId); }
-		public void Show() { shown = true; Console.WriteLine("[admob] banner shown"); }
-		public void Hide() { shown = false; Console.WriteLine("[admob] banner hidden"); }
-		public void Destroy() { shown = false; loaded = false; }
+		public void LoadAd(AdRequest request) { Console.WriteLine("[admob] banner loaded " + _adUnitId + " for " + string.Join(", ", request.keywords)); }
+		public void Show() { Console.WriteLine("[admob] banner shown"); }
+		public void Hide() { Console.WriteLine("[admob] banner hidden"); }
+		public void Destroy() { Console.WriteLine("[admob] banner destroyed"); }
 	}
 
 	public class RewardBasedVideoAd
@@ -79,7 +73,7 @@ namespace GoogleMobileAds.Api
 			if (!_loaded) return;
 			_loaded = false;
 			Console.WriteLine("[admob] rewarded video shown");
-			if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
+			if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
 			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 		}
 	}

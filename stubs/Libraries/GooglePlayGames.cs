@@ -23,10 +23,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 {
 	public enum SelectUIStatus { SavedGameSelected = 1, UserClosedUI = 2, InternalError = -1, TimeoutError = -2, AuthenticationError = -3, BadInputError = -4 }
 
-	public interface ISavedGameMetadata
-	{
-		string Filename { get; }
-	}
+	public interface ISavedGameMetadata { }
 
 	public interface ISavedGameClient
 	{

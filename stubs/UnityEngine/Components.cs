@@ -51,9 +51,6 @@ namespace UnityEngine
 		public float length { get; internal set; }
 		public bool loop { get; internal set; }
 		public float normalizedTime { get; internal set; }
-		internal string name;
-
-		public bool IsName(string name_) { return name == name_; }
 	}
 
 	public class Animator : Behaviour
@@ -113,7 +110,6 @@ namespace UnityEngine
 				length = _state.length,
 				loop = _state.loop,
 				normalizedTime = _state.length > 0 ? _time / _state.length : 0,
-				name = _state.name,
 			};
 		}
 
@@ -185,7 +181,6 @@ namespace UnityEngine
 		private float _duration = 1f;
 		private bool _loop = true;
 		private bool _emission = true;
-		public bool playOnAwake = true;
 
 		[NonSerialized] private bool _playing;
 		[NonSerialized] private float _time;
@@ -199,12 +194,12 @@ namespace UnityEngine
 		/// </summary>
 		public bool isPlaying { get { return _playing; } }
 
-		public void Play() { _playing = true; _time = 0; }
-		public void Stop() { _playing = false; }
-
+		/// <summary>
+		/// Plays on enable, as a system with Play On Awake does.
+		/// </summary>
 		internal override void Sync(bool live)
 		{
-			if (live && !_live && playOnAwake) Play();
+			if (live && !_live) { _playing = true; _time = 0; }
 			if (!live) _playing = false;
 			_live = live;
 		}

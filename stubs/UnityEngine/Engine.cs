@@ -14,7 +14,7 @@ namespace UnityEngine
 		/// <summary>
 		/// One frame of the host, in unscaled seconds; never the wall clock, so runs repeat.
 		/// </summary>
-		public const float frameStep = 1f / 60f;
+		private const float frameStep = 1f / 60f;
 
 		private static readonly List<GameObject> _objects = new List<GameObject>();
 		private static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
@@ -134,7 +134,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Application.Quit: ends the host's loop; PlayerPrefs are written as the program quits.
 		/// </summary>
-		public static void Quit()
+		internal static void Quit()
 		{
 			quitRequested = true;
 			PlayerPrefs.Save();

@@ -15,15 +15,16 @@ namespace UnityEngine
 		public float angularVelocity;
 		public bool isKinematic;
 		public float gravityScale = 1f;
-		public float mass = 1f;
 
 		[NonSerialized] internal bool _sleeping;
 
+		/// <summary>
+		/// A body of mass 1: an impulse adds to the velocity, a force over one fixed step.
+		/// </summary>
 		public void AddForce(Vector2 force, ForceMode2D mode)
 		{
 			_sleeping = false;
-			if (mode == ForceMode2D.Impulse) velocity += force / mass;
-			else velocity += force / mass * Time.fixedDeltaTime;
+			velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
 		}
 
 		public void Sleep() { _sleeping = true; }
@@ -87,18 +88,13 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public GameObject gameObject { get; internal set; }
-		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public struct RaycastHit2D
 	{
 		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
 		public float distance { get; internal set; }
 		public Collider2D collider { get; internal set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public struct LayerMask
@@ -294,8 +290,8 @@ namespace UnityEngine
 		{
 			Collider2D a = pair.Key, b = pair.Value;
 			if (a._destroyed || b._destroyed) return;
-			object toA = collision ? (object)new Collision2D { gameObject = b.gameObject, collider = b, otherCollider = a } : b;
-			object toB = collision ? (object)new Collision2D { gameObject = a.gameObject, collider = a, otherCollider = b } : a;
+			object toA = collision ? (object)new Collision2D { gameObject = b.gameObject } : b;
+			object toB = collision ? (object)new Collision2D { gameObject = a.gameObject } : a;
 			Engine.SendToScripts(a.gameObject, message, toA);
 			Engine.SendToScripts(b.gameObject, message, toB);
 		}
@@ -357,43 +353,37 @@ namespace UnityEngine
 			{
 				if ((layerMask & (1 << col.gameObject.layer)) == 0) continue;
 				float t;
-				Vector2 normal;
-				if (!Ray(origin, dir, col, out t, out normal) || t > distance) continue;
-				hits.Add(new RaycastHit2D { point = origin + dir * t, normal = normal, distance = t, collider = col });
+				if (!Ray(origin, dir, col, out t) || t > distance) continue;
+				hits.Add(new RaycastHit2D { point = origin + dir * t, distance = t, collider = col });
 			}
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
 			return hits.ToArray();
 		}
 
-		private static bool Ray(Vector2 o, Vector2 d, Collider2D col, out float t, out Vector2 normal)
+		private static bool Ray(Vector2 o, Vector2 d, Collider2D col, out float t)
 		{
 			t = 0;
-			normal = -d;
 			BoxCollider2D box = col as BoxCollider2D;
 			if (box != null)
 			{
-				Vector2 c = box.center, h = box.halfSize;
+				// The slab test: the ray is inside the box between its entry and exit on both axes.
+				float[] origin = { o.x, o.y }, dir = { d.x, d.y }, center = { box.center.x, box.center.y }, half = { box.halfSize.x, box.halfSize.y };
 				float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-				Vector2 n = Vector2.zero;
 				for (int axis = 0; axis < 2; ++axis)
 				{
-					float oa = axis == 0 ? o.x : o.y, da = axis == 0 ? d.x : d.y;
-					float lo = (axis == 0 ? c.x : c.y) - (axis == 0 ? h.x : h.y), hi = (axis == 0 ? c.x : c.y) + (axis == 0 ? h.x : h.y);
-					if (Mathf.Abs(da) < 1e-8f)
+					float lo = center[axis] - half[axis], hi = center[axis] + half[axis];
+					if (Mathf.Abs(dir[axis]) < 1e-8f)
 					{
-						if (oa < lo || oa > hi) return false;
+						if (origin[axis] < lo || origin[axis] > hi) return false;
 						continue;
 					}
-					float t1 = (lo - oa) / da, t2 = (hi - oa) / da;
-					float sign = -1;
-					if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; sign = 1; }
-					if (t1 > tmin) { tmin = t1; n = axis == 0 ? new Vector2(sign, 0) : new Vector2(0, sign); }
-					if (t2 < tmax) tmax = t2;
+					float t1 = (lo - origin[axis]) / dir[axis], t2 = (hi - origin[axis]) / dir[axis];
+					tmin = Mathf.Max(tmin, Mathf.Min(t1, t2));
+					tmax = Mathf.Min(tmax, Mathf.Max(t1, t2));
 					if (tmin > tmax) return false;
 				}
 				if (tmax < 0) return false;
 				t = Mathf.Max(0, tmin);
-				if (tmin > 0) normal = n;
 				return true;
 			}
 			CircleCollider2D circle = (CircleCollider2D)col;
@@ -405,7 +395,6 @@ namespace UnityEngine
 			float disc = b * b - cc;
 			if (disc < 0) return false;
 			t = -b - Mathf.Sqrt(disc);
-			normal = (o + d * t - circle.center).normalized;
 			return true;
 		}
 	}

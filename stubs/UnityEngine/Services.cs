@@ -18,14 +18,11 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok = 0 }
-
 	public static class Analytics
 	{
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
 		{
 			Console.WriteLine("[analytics] " + customEventName + " " + string.Join(" ", eventData.Select(p => p.Key.Replace(" ", "") + "=" + p.Value)));
-			return AnalyticsResult.Ok;
 		}
 	}
 }
