@@ -261,6 +261,12 @@ public static class Scenes
 		ui.effectRoot = Build.Rect("UIEffects", canvas, 0, 0, Screen.width, Screen.height);
 
 		UIGameOverWindow over = Dialog<UIGameOverWindow>(canvas, "UIGameOverWindow", "GameOver", new[] { "Zombie", "Play", "Exit" });
+		// The open clip calls EnableStart and EnableEnd after Enable has set the best-score flag;
+		// it runs in unscaled time, as the window stops time when it opens.
+		Animator overAnimator = over.gameObject.AddComponent<Animator>();
+		overAnimator.runtimeAnimatorController = Build.Controller("Animations/UI/UIGameOverWindow");
+		overAnimator.updateMode = AnimatorUpdateMode.UnscaledTime;
+		over.enableAnimationName = "Open";
 		Transform content = Build.Content(over);
 		Build.Button("Ad", content, over, "OnAdButtonClick");
 		over.characterImage = Build.Images(Build.Image("Character", content), 0, 1);

@@ -376,7 +376,8 @@ public class InGameTests : GameTest
 		Assert.True(InGameUIManager.I.stageRestartDialog.isEnable);
 		Do("click RestartClose", "wait 0.5");
 		Assert.Contains("[UIGameOverWindow]", screen);
-		Assert.Contains("NEW BEST! | 2", screen);
+		Assert.Contains("NEW BEST! | 2 | (BestEffect)", screen);
+		Assert.Contains("FX_BestScore", GameSoundManager.I.soundAudio.playedOneShots);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(2, PlayerPrefs.GetInt("bestStage", 0));
 		Assert.Contains("[analytics] GameOver Stage=2 Gold=0", output);
@@ -392,6 +393,8 @@ public class InGameTests : GameTest
 		NextMoveTo(30);
 		Do("wait 1.2", "click RestartClose", "wait 0.5");
 		Assert.Contains("GAME OVER | 2", screen);
+		Assert.DoesNotContain("(BestEffect)", screen);
+		Assert.DoesNotContain("FX_BestScore", GameSoundManager.I.soundAudio.playedOneShots);
 		Assert.Equal(5, PlayerPrefs.GetInt("bestStage", 0));
 		Assert.Equal(5, (int)UserInfoManager.bestStage);
 	}

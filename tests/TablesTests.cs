@@ -19,7 +19,7 @@ public class TablesTests : GameTest
 	{
 		WithCulture("en-US", TableManager.Init);
 
-		Assert.Equal(new[] { 1, 2, 3, 4 }, TableManager.packageTable.list.list.Select(p => p.id));
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, TableManager.packageTable.list.list.Select(p => p.id));
 		Assert.Equal(0, TableManager.packageTable.list.dic[1].price);
 		Assert.Equal("BGBasketball", TableManager.packageTable.list.dic[2].object1Name);
 		Assert.Equal(new Vector3(400, 600, 0), TableManager.packageTable.list.dic[2].object1Position);

@@ -25,7 +25,7 @@ public class TitleTests : GameTest
 
 		Do("wait 1");
 		Assert.Contains("== Title", screen);
-		Assert.Equal(4, TableManager.packageTable.list.list.Count);
+		Assert.Equal(5, TableManager.packageTable.list.list.Count);
 		Assert.True(Advertisement.isInitialized);
 		Assert.True(AdManager.I.IsReady());
 		Assert.Same(PlayGamesPlatform.Instance, Social.Active);
@@ -61,9 +61,9 @@ public class TitleTests : GameTest
 		StartGame(ToTitle, "click Zombie", "wait 1");
 
 		UIPackageCard[] cards = TitleManager.I.characterWindow.GetComponentsInChildren<UIPackageCard>();
-		Assert.Equal(new[] { 1, 2, 3, 4 }, cards.Select(c => c.pakageId));
-		Assert.Equal(new[] { -150f, 0f, 150f, -150f }, cards.Select(c => c.transform.localPosition.x));
-		Assert.Equal(new[] { true, true, false, false }, cards.Select(c => c.isOpened));
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, cards.Select(c => c.pakageId));
+		Assert.Equal(new[] { -150f, 0f, 150f, -150f, 0f }, cards.Select(c => c.transform.localPosition.x));
+		Assert.Equal(new[] { true, true, false, false, false }, cards.Select(c => c.isOpened));
 
 		Do("click Card#2");
 		Assert.True(cards[1].isSelected);
@@ -85,20 +85,20 @@ public class TitleTests : GameTest
 		StartGame(ToTitle, "click Zombie", "wait 1");
 		UICharacterWindow window = TitleManager.I.characterWindow;
 		Assert.Equal(1f, window.scrollRect.verticalNormalizedPosition);
-		Assert.Equal(new[] { true, true, true, false }, window.packageCardDic.Values.Select(c => c.isEnable));
+		Assert.Equal(new[] { true, true, true, false, false }, window.packageCardDic.Values.Select(c => c.isEnable));
 
 		Saved(("packageId", 4), ("packageCardOpened_4", 1));
 		Restart(ToTitle, "click Zombie", "wait 1");
 		window = TitleManager.I.characterWindow;
 		Assert.InRange(window.scrollRect.verticalNormalizedPosition, 0f, 0.1f);
-		Assert.Equal(new[] { false, false, false, true }, window.packageCardDic.Values.Select(c => c.isEnable));
+		Assert.Equal(new[] { false, false, false, true, true }, window.packageCardDic.Values.Select(c => c.isEnable));
 	}
 
 	[Fact]
 	public void Buying_a_card_spends_gold_only_when_the_open_effect_ends_and_too_little_gold_says_so()
 	{
-		Saved(("gold", 600));
-		StartGame(ToTitle, "click Zombie", "wait 1", "click Card#3");
+		Saved(("gold", 600), ("packageCardOpened_2", 1), ("packageCardOpened_3", 1));
+		StartGame(ToTitle, "click Zombie", "wait 1", "click Card#5");
 		Assert.Contains("Not enough gold.", screen);
 		Assert.Equal(600, (int)UserInfoManager.gold);
 
@@ -106,15 +106,18 @@ public class TitleTests : GameTest
 		Assert.Contains("[UITouchBlock]", screen);
 		Assert.Equal(600, (int)UserInfoManager.gold);
 		Do("wait 0.6");
-		Assert.Contains("card 4: hidden opened", screen.Replace("shown opened", "hidden opened"));
+		Assert.Contains("card 4: shown opened", screen);
 		Assert.Equal(600, (int)UserInfoManager.gold);
 		Do("wait 0.3");
 		Assert.Equal(100, (int)UserInfoManager.gold);
 		Assert.DoesNotContain("[UITouchBlock]", screen);
 
-		Restart(ToTitle);
+		// Four cards open: signed in, buying the fifth reaches the lowest card achievement.
+		Saved(("gold", 1000));
+		Restart(ToTitle, "click Setting", "click Google", "click SettingClose", "click Zombie", "wait 1", "click Card#5", "wait 1.5");
 		Assert.Equal(1, UserInfoManager.packageCardOpenedDic[4]);
-		Assert.Equal(100, (int)UserInfoManager.gold);
+		Assert.Equal(0, (int)UserInfoManager.gold);
+		Assert.Contains("[playgames] achievement ACHIEVEMENT_CARDS_5_ID_PLACEHOLDER 100%", output);
 	}
 
 	[Fact]
