@@ -36,6 +36,7 @@ public abstract class GameTest : IDisposable
 		UserInfoManager.packageId = 1;
 		UserInfoManager.bgmFlag = UserInfoManager.soundFlag = UserInfoManager.fxFlag = 1;
 		UserInfoManager.showIntroFlag = UserInfoManager.showTutorialFlag = 0;
+		UserInfoManager.playCount = UserInfoManager.jumpCount = UserInfoManager.restartCount = UserInfoManager.adCount = 0;
 		Evdanix.GameSoundManager.enableBGM = Evdanix.GameSoundManager.enableSound = true;
 		ZombieBase.notCollisionedZombieList.Clear();
 		UnityEngine.Advertisements.Advertisement.ResetForTest();
@@ -92,6 +93,7 @@ public abstract class GameTest : IDisposable
 	{
 		Do("quit");
 		Engine.Reset();
+		// Setting the path again drops the values in memory, so the saved file is read anew.
 		PlayerPrefs.filePath = PlayerPrefs.filePath;
 		NewRun();
 		StartGame(commands);

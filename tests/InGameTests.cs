@@ -67,7 +67,7 @@ public class InGameTests : GameTest
 		Assert.Equal(new Vector3(240, 20, 0), ZombieBase.zombieList[0].transform.position);
 		Assert.True(InGameUIManager.I.tutorialDialog.isEnable);
 		Assert.Contains("music: BGM_InGame", screen);
-		Assert.Contains("[analytics] GamePlay PlayCount=1", output);
+		Assert.Contains("[analytics] GamePlay PlayCount=1" + Environment.NewLine, output);
 	}
 
 	[Theory]
@@ -98,7 +98,7 @@ public class InGameTests : GameTest
 		Assert.Equal(50, (int)game.stage);
 		Assert.Equal(50, game.remainCreateZombieCount);
 		Assert.Equal(49, (int)UserInfoManager.gold);
-		Assert.Contains("[analytics] JumpStage JumpCount=1", output);
+		Assert.Contains("[analytics] JumpStage JumpCount=1" + Environment.NewLine, output);
 	}
 
 	[Fact]

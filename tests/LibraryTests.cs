@@ -304,6 +304,37 @@ public class LibraryTests : GameTest
 	}
 
 	[Fact]
+	public void A_string_table_label_under_a_rect_text_gets_its_text_through_it_and_sizes_the_box()
+	{
+		TableManager.Init();
+		UIRectText longBox = null, shortBox = null;
+		LoadScene(() =>
+		{
+			longBox = RectText("NotEnoughGold");
+			shortBox = RectText("OK");
+		});
+		Engine.Step();
+		Assert.Equal("Not enough gold.", longBox.uiText.text);
+		Assert.Equal("OK", shortBox.uiText.text);
+
+		Engine.Step();
+		// A 14-point text is 0.6 × 14 wide per character and 1.2 × 14 high per line.
+		Assert.Equal(new Vector2(16 * 14 * 0.6f + 20, 30 + 10), longBox.back.GetComponent<RectTransform>().sizeDelta);
+		Assert.Equal(new Vector2(100 + 20, 30 + 10), shortBox.back.GetComponent<RectTransform>().sizeDelta);
+	}
+
+	private static UIRectText RectText(string stringId)
+	{
+		RectTransform box = Build.Rect("Box", null);
+		UIRectText rectText = box.gameObject.AddComponent<UIRectText>();
+		rectText.back = Build.Image("Back", box);
+		rectText.uiText = Build.TableLabel("Label", box, stringId);
+		rectText.margin = new Vector2(10, 5);
+		rectText.minSize = new Vector2(100, 30);
+		return rectText;
+	}
+
+	[Fact]
 	public void Outline_and_shadow_copies_follow_the_text_and_its_alpha()
 	{
 		OutlineTextMesh outline = null;

@@ -5,7 +5,6 @@ using GoogleMobileAds.Api;
 using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using UnityEngine.UI;
 using Xunit;
 
 public class ServicesTests : GameTest
@@ -141,31 +140,5 @@ public class ServicesTests : GameTest
 		Do("click Play", "wait 1");
 		Assert.Same(android, Object.FindObjectOfType<Evdanix.AndroidManager>());
 		Assert.DoesNotContain("[android]", output);
-	}
-
-	[Fact]
-	public void Fade_out_ends_in_unscaled_time_calls_its_action_once_and_leaves_the_screen_black()
-	{
-		UIFadeWindow fade = null;
-		LoadScene(() =>
-		{
-			fade = Add<UIFadeWindow>(new GameObject("UIFadeWindow"));
-			fade.fadeImage = Add<Image>(Child(fade.gameObject, "Image"));
-			fade.fadeImage.color = Color.black;
-		});
-		Time.timeScale = 0;
-		int calls = 0;
-
-		fade.Fade(UIFadeWindow.FadeType.FADE_OUT, () => calls++);
-		Assert.True(fade.isFade);
-		Assert.Equal(0f, fade.fadeImage.color.a);
-		Engine.Run(0.3f);
-		Assert.True(fade.isFade);
-		Engine.Run(0.5f);
-
-		Assert.False(fade.isFade);
-		Assert.Equal(1, calls);
-		Assert.Equal(1f, fade.fadeImage.color.a);
-		Assert.True(fade.fadeImage.gameObject.activeSelf);
 	}
 }

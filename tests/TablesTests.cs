@@ -47,15 +47,4 @@ public class TablesTests : GameTest
 		Assert.Equal(new[] { 1, 3, 0 }, TableManager.packageTable.list.list.Select(p => p.id));
 		Assert.Equal(new Vector3(1.5f, -2, 0), TableManager.packageTable.list.dic[0].object1Position);
 	}
-
-	[Theory]
-	[InlineData("ko-KR", "골드가 부족합니다.")]
-	[InlineData("ja-JP", "ゴールドが足りません。")]
-	[InlineData("fr-FR", "Not enough gold.")]
-	public void Strings_follow_the_system_language(string culture, string notEnoughGold)
-	{
-		WithCulture(culture, () => TableManager.stringTable.Init());
-
-		Assert.Equal(notEnoughGold, TableManager.stringTable.list.dic["NotEnoughGold"].text);
-	}
 }

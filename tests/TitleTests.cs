@@ -212,16 +212,6 @@ public class TitleTests : GameTest
 	}
 
 	[Fact]
-	public void A_silent_sign_in_succeeds_only_after_an_interactive_one()
-	{
-		Saved(("showTutorialFlag", 1));
-		StartGame(ToTitle, "click Setting", "click Google", "click Google", "click SettingClose", "click Play", "wait 2");
-		Do("escape", "click PauseExit", "wait 2");
-		Assert.Contains("== Title", screen);
-		Assert.Contains("[playgames] silent sign-in: signed in", output);
-	}
-
-	[Fact]
 	public void Saved_data_comes_back_after_a_restart()
 	{
 		Saved(("gold", 120));

@@ -44,7 +44,6 @@ namespace GooglePlayGames
 		/// </summary>
 		public readonly Dictionary<string, List<long>> scores = new Dictionary<string, List<long>>();
 		public readonly List<string> achievements = new List<string>();
-		public Gravity gravityForPopups { get; private set; }
 
 		public static PlayGamesPlatform Instance { get { return _instance ?? (_instance = new PlayGamesPlatform()); } }
 
@@ -78,7 +77,7 @@ namespace GooglePlayGames
 			Console.WriteLine("[playgames] signed out");
 		}
 
-		public void SetGravityForPopups(Gravity gravity) { gravityForPopups = gravity; }
+		public void SetGravityForPopups(Gravity gravity) { }
 
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{

@@ -183,7 +183,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
 
 		/// <summary>
 		/// Called whenever the object's activation or this component's enabled flag may have
@@ -260,7 +259,6 @@ namespace UnityEngine
 		internal Vector3 _localScale = Vector3.one;
 
 		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
-		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
 		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
 
 		public Transform parent

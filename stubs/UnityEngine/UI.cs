@@ -9,9 +9,6 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
-
 	[Serializable]
 	public class PersistentCall
 	{
@@ -23,7 +20,6 @@ namespace UnityEngine.Events
 	public class UnityEventBase
 	{
 		private List<PersistentCall> _calls = new List<PersistentCall>();
-		[NonSerialized] private List<Delegate> _listeners = new List<Delegate>();
 
 		/// <summary>
 		/// What the inspector writes: a method by name on an object of the scene or prefab; a
@@ -32,12 +28,6 @@ namespace UnityEngine.Events
 		public void AddPersistentListener(Object target, string methodName)
 		{
 			_calls.Add(new PersistentCall { target = target, methodName = methodName });
-		}
-
-		protected void AddDelegate(Delegate listener)
-		{
-			if (_listeners == null) _listeners = new List<Delegate>();
-			_listeners.Add(listener);
 		}
 
 		protected void InvokeAll(object[] args)
@@ -51,26 +41,18 @@ namespace UnityEngine.Events
 				try { m.Invoke(call.target, m.GetParameters().Length == 0 ? null : args); }
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			}
-			if (_listeners == null) return;
-			foreach (Delegate d in _listeners.ToArray())
-			{
-				try { d.DynamicInvoke(args); }
-				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-			}
 		}
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		public void AddListener(UnityAction call) { AddDelegate(call); }
 		public void Invoke() { InvokeAll(new object[0]); }
 	}
 
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
 		public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
 	}
 }
