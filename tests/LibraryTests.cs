@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Evdanix;
 using UnityEngine;
 using UnityEngine.UI;
@@ -338,17 +339,23 @@ public class LibraryTests : GameTest
 	public void Outline_and_shadow_copies_follow_the_text_and_its_alpha()
 	{
 		OutlineTextMesh outline = null;
-		ShadowTextMesh shadow = null;
+		ShadowTextMesh shadow = null, row = null;
 		LoadScene(() =>
 		{
 			outline = Add<OutlineTextMesh>(new GameObject("Outline"));
 			shadow = Add<ShadowTextMesh>(new GameObject("Shadow"));
 			shadow.weight = new Vector2(2, -1);
 			shadow._density = 1f;
+			row = Add<ShadowTextMesh>(new GameObject("Row"));
+			row.weight = new Vector2(2, 0);
+			row._density = 1f;
 		});
 		Engine.Step();
 		Assert.Equal(4, outline.outlineTextMeshList.Count);
+		// Copies reach 2 to the right and 1 down; a weight along one axis gives a row.
 		Assert.Equal(6, shadow.shadowTextMeshList.Count);
+		Assert.Equal(new Vector3(2, -1, 0), shadow.shadowTextMeshList[2].transform.localPosition);
+		Assert.Equal(new[] { 0f, 1f, 2f }, row.shadowTextMeshList.Select(t => t.transform.localPosition.x));
 
 		outline.textMesh.text = shadow.textMesh.text = "BEST";
 		outline.textMesh.color = shadow.textMesh.color = new Color(1, 1, 1, 0.5f);

@@ -162,6 +162,10 @@ namespace Evdanix
             {
                 // Looks up a method that takes exactly one parameter of the named type. Only int,
                 // float, bool and string are passed. Any other type skips the call.
+                if (targetType == null)
+                {
+                    return;
+                }
                 targetMethodInfo = targetObject.GetType().GetMethod(fFunctionData.functionName, new Type[1] { targetType });
                 if (targetType.Equals(typeof(int)))
                 {

@@ -32,12 +32,12 @@ namespace Evdanix
             float density_x = (range_x * (1.0f / _density)) / (range_x);
             float density_y = (range_y * (1.0f / _density)) / (range_y);
 
-            for (float x = -range_x; x <= range_x; x += density_y)
+            for (float x = -range_y; x <= range_y; x += density_y)
             {
-                for (float y = -range_y; y <= range_y; y += density_x)
+                for (float y = -range_x; y <= range_x; y += density_x)
                 {
                     // Drops offsets whose sign is against weight; zero offsets always pass. For
-                    // weight (2, -1) and _density 1, x keeps -2..0 and y keeps 0..1, giving 6
+                    // weight (2, -1) and _density 1, x keeps -1..0 and y keeps 0..2, giving 6
                     // copies.
                     if (y * weight.x < 0 || x * weight.y < 0) continue;
 
