@@ -70,7 +70,7 @@ public class BlockBase : MonoBehaviour
 
 		animator.Play("Create", 0, 0);
 
-		SetState(State.WAIT);
+		SetState(State.CREATE);
 	}
 
 	public void Move()
@@ -169,7 +169,8 @@ public class BlockBase : MonoBehaviour
 
 	private void SplashDamage()
 	{
-		for (int i = 0; i < blockList.Count; i++)
+		// Backwards, so a neighbour that a hit removes from the list skips none of the rest.
+		for (int i = blockList.Count - 1; i >= 0; i--)
 		{
 			BlockBase blockBase = blockList[i];
 			if (blockBase == this)

@@ -109,6 +109,7 @@ public class PackageTable
 		{
 			// Id 0 sorts after all others; the rest go in ascending order, so ids 0, 3, 1 end up
 			// as 1, 3, 0.
+			if (data1.id == data2.id) return 0;
 			if (data1.id == 0) return 1;
 			if (data2.id == 0) return -1;
 			if (data1.id < data2.id) return -1;

@@ -112,7 +112,8 @@ public class UITutorialDialog : UIObjectBase
 
     public void OnNextButtonClick()
     {
-        if (currentPage >= pageCount) return;
+        // A page whose sprite has not loaded yet is not shown.
+        if (currentPage >= pageCount || currentPage >= pageSpriteList.Count) return;
 
         currentPage++;
         SetPage(currentPage);

@@ -200,9 +200,9 @@ public class InGameTests : GameTest
 	public void A_removed_block_splashes_only_waiting_blocks_within_100()
 	{
 		ToGame();
-		BlockBase[] blocks = new BlockBase[3];
-		float[] xs = { 40, 120, 200 };
-		for (int i = 0; i < 3; ++i)
+		BlockBase[] blocks = new BlockBase[4];
+		float[] xs = { 40, 120, 100, 200 };
+		for (int i = 0; i < 4; ++i)
 		{
 			GameObject go = GameObjectManager.I.CreateGameObject("Object", "Block");
 			go.transform.SetParent(game.objectRoot);
@@ -210,10 +210,14 @@ public class InGameTests : GameTest
 			blocks[i] = go.GetComponent<BlockBase>();
 			blocks[i].Init(100, 2, i);
 		}
+		Do("wait 0.5");
 		blocks[0].SetHp(1);
+		blocks[1].SetHp(1);
 		blocks[0].Damage(ZombieBase.zombieList[0].gameObject);
 		Do("wait 0.3");
-		Assert.Equal(new[] { 1, 2 }, new[] { blocks[1].hp, blocks[2].hp });
+		// The splash removes the 1-hp neighbour and still reaches the block after it in the list.
+		Assert.False(blocks[1].gameObject.activeSelf);
+		Assert.Equal(new[] { 1, 2 }, new[] { blocks[2].hp, blocks[3].hp });
 	}
 
 	[Fact]
