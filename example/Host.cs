@@ -150,7 +150,7 @@ public static class Host
 				if (window is UICharacterWindow)
 				{
 					foreach (UIPackageCard card in window.GetComponentsInChildren<UIPackageCard>())
-						sb.AppendLine(string.Format("    card {0}: {1}{2}{3}", card.pakageId, card.isEnable ? "shown" : "hidden", card.isOpened ? " opened" : " locked " + card.priceText.plainText, card.isSelected ? " selected" : ""));
+						sb.AppendLine(string.Format("    card {0}: {1}{2}{3}", card.packageId, card.isEnable ? "shown" : "hidden", card.isOpened ? " opened" : " locked " + card.priceText.plainText, card.isSelected ? " selected" : ""));
 				}
 			}
 			foreach (UIFadeWindow fade in root.GetComponentsInChildren<UIFadeWindow>())

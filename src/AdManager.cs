@@ -343,7 +343,7 @@ public class AdManager : MonoBehaviour
         return (AdType)(((int)this.currentAdType + 1) % (int)AdType.COUNT);
     }
 
-    public void InitRemiainTime()
+    public void InitRemainTime()
     {
         adBonusRemainTime = adBonusTime;
     }

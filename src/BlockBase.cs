@@ -136,19 +136,19 @@ public class BlockBase : MonoBehaviour
 	{
 		// Deactivating first drops this block from blockList, so splash damage never hits itself
 		// there. Invoke still runs on an inactive object.
-		this.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 
 		Invoke("SplashDamage", 0.2f);
 
-		GameObject gameObject = GameObjectManager.I.CreateGameObject("Effect", "BlockExplosion");
-		gameObject.transform.SetParent(InGameManager.I.effectRoot);
-		gameObject.transform.position = transform.position;
-		gameObject.SetActive(true);
+		GameObject explosion = GameObjectManager.I.CreateGameObject("Effect", "BlockExplosion");
+		explosion.transform.SetParent(InGameManager.I.effectRoot);
+		explosion.transform.position = transform.position;
+		explosion.SetActive(true);
 
-		GameObject gameObject2 = GameObjectManager.I.CreateGameObject("Effect", "ExplosionSoot");
-		gameObject2.transform.SetParent(InGameManager.I.effectRoot);
-		gameObject2.transform.position = transform.position;
-		gameObject2.SetActive(true);
+		GameObject soot = GameObjectManager.I.CreateGameObject("Effect", "ExplosionSoot");
+		soot.transform.SetParent(InGameManager.I.effectRoot);
+		soot.transform.position = transform.position;
+		soot.SetActive(true);
 
 		GameSoundManager.I.PlaySound("FX", "FX_BlockRemove");
 
@@ -225,10 +225,10 @@ public class BlockBase : MonoBehaviour
 
 	private void CreateDustCircleParticle()
 	{
-		GameObject gameObject = GameObjectManager.I.CreateGameObject("Particle", "Particle-DustCircle");
-		gameObject.transform.SetParent(InGameManager.I.effectRoot);
-		gameObject.transform.position = transform.position;
-		gameObject.gameObject.SetActive(true);
+		GameObject particle = GameObjectManager.I.CreateGameObject("Particle", "Particle-DustCircle");
+		particle.transform.SetParent(InGameManager.I.effectRoot);
+		particle.transform.position = transform.position;
+		particle.SetActive(true);
 
 		GameSoundManager.I.PlaySound("FX", "FX_BlockCreate");
 	}

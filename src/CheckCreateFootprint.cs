@@ -9,7 +9,7 @@ public class CheckCreateFootprint : MonoBehaviour
 {
 	public ZombieBase parentZombie { get; private set; }
 
-	private int _checkzombieCount;
+	private int _checkZombieCount;
 
 	private void Awake()
 	{
@@ -20,8 +20,8 @@ public class CheckCreateFootprint : MonoBehaviour
 	{
 		if (collider2d_.gameObject.tag == "Zombie")
 		{
-			_checkzombieCount++;
-            if(_checkzombieCount > 0 && UserInfoManager.fxFlag == 1)
+			_checkZombieCount++;
+            if(_checkZombieCount > 0 && UserInfoManager.fxFlag == 1)
             {
                 parentZombie.EnableFootprintParticle(false);
             }
@@ -32,12 +32,12 @@ public class CheckCreateFootprint : MonoBehaviour
 	{
 		if (collider2d_.gameObject.tag == "Zombie")
 		{
-			_checkzombieCount--;
+			_checkZombieCount--;
 
 			// Clamps at zero in case exits outnumber counted enters.
-			if (_checkzombieCount <= 0)
+			if (_checkZombieCount <= 0)
 			{
-                _checkzombieCount = 0;
+                _checkZombieCount = 0;
 
                 if (UserInfoManager.fxFlag == 1)
                 {

@@ -28,7 +28,7 @@ public class InGameManager : MonoBehaviour
     public int remainCreateZombieCount { get; private set; }
     public bool enableRestartPrevStage { get; private set; }
     public bool alreadyUsedRestartPrevStageFlag { get; private set; }
-    public PackageTable.PackageData pacageData { get; private set; }
+    public PackageTable.PackageData packageData { get; private set; }
     public PrevStageInfo prevStageInfo = new PrevStageInfo();
     float _currentZombieCreateTime = 0;
     float _currentStageEndTime = 0;
@@ -53,11 +53,11 @@ public class InGameManager : MonoBehaviour
     }
     void Start()
     {
-        pacageData = TableManager.packageTable.list.dic[(int)UserInfoManager.packageId];
+        packageData = TableManager.packageTable.list.dic[(int)UserInfoManager.packageId];
         SetStage(1);
         SetCreateZombieCount(1);
         SetGetGold(0);
-        SetBG(pacageData);
+        SetBG(packageData);
         SetRemainZombieCount(0);
         enableRestartPrevStage = false;
         alreadyUsedRestartPrevStageFlag = false;
@@ -674,18 +674,18 @@ public class InGameManager : MonoBehaviour
         // 배경별 오브젝트 생성
         if (package_data.object1Name.Equals("none") == false)
         {
-            GameObject _obejct = Instantiate(Resources.Load<GameObject>(string.Format("Prefabs/BG/{0}", package_data.object1Name)), bgRoot);
-            _obejct.transform.localPosition = pacageData.object1Position;
+            GameObject _object = Instantiate(Resources.Load<GameObject>(string.Format("Prefabs/BG/{0}", package_data.object1Name)), bgRoot);
+            _object.transform.localPosition = packageData.object1Position;
         }
         if (package_data.object2Name.Equals("none") == false)
         {
-            GameObject _obejct = Instantiate(Resources.Load<GameObject>(string.Format("Prefabs/BG/{0}", package_data.object2Name)), bgRoot);
-            _obejct.transform.localPosition = pacageData.object2Position;
+            GameObject _object = Instantiate(Resources.Load<GameObject>(string.Format("Prefabs/BG/{0}", package_data.object2Name)), bgRoot);
+            _object.transform.localPosition = packageData.object2Position;
         }
         if (package_data.object3Name.Equals("none") == false)
         {
-            GameObject _obejct = Instantiate(Resources.Load<GameObject>(string.Format("Prefabs/BG/{0}", package_data.object3Name)), bgRoot);
-            _obejct.transform.localPosition = pacageData.object3Position;
+            GameObject _object = Instantiate(Resources.Load<GameObject>(string.Format("Prefabs/BG/{0}", package_data.object3Name)), bgRoot);
+            _object.transform.localPosition = packageData.object3Position;
         }
     }
     void SetStage(int stage_)
@@ -717,14 +717,14 @@ public class InGameManager : MonoBehaviour
         GameObject _zombie_object = GameObjectManager.I.CreateGameObject("Object", "Zombie");
         _zombie_object.transform.SetParent(objectRoot);
         _zombie_object.transform.localPosition = zombieCreateLocalPos;
-        _zombie_object.GetComponent<ZombieBase>().Init(pacageData.leaderId, true);
+        _zombie_object.GetComponent<ZombieBase>().Init(packageData.leaderId, true);
     }
     void CreateZombie()
     {
         GameObject _zombie_object = GameObjectManager.I.CreateGameObject("Object", "Zombie");
         _zombie_object.transform.SetParent(objectRoot);
         _zombie_object.transform.localPosition = zombieCreateLocalPos;
-        _zombie_object.GetComponent<ZombieBase>().Init(pacageData.zombieId, false);
+        _zombie_object.GetComponent<ZombieBase>().Init(packageData.zombieId, false);
     }
     void CreateBlock(int id_, int line_index)
     {
@@ -746,17 +746,17 @@ public class InGameManager : MonoBehaviour
     }
     void CreateSwat(int line_index)
     {
-        GameObject _block_object = GameObjectManager.I.CreateGameObject("Object", "Swat");
-        _block_object.transform.SetParent(objectRoot);
-        _block_object.transform.localPosition = new Vector3(40 + line_index * 80, 510, 0);
-        _block_object.GetComponent<SwatBase>().Init(line_index);
+        GameObject _swat_object = GameObjectManager.I.CreateGameObject("Object", "Swat");
+        _swat_object.transform.SetParent(objectRoot);
+        _swat_object.transform.localPosition = new Vector3(40 + line_index * 80, 510, 0);
+        _swat_object.GetComponent<SwatBase>().Init(line_index);
     }
     void CreateSwat(int line_index, Vector3 pos_)
     {
-        GameObject _block_object = GameObjectManager.I.CreateGameObject("Object", "Swat");
-        _block_object.transform.SetParent(objectRoot);
-        _block_object.transform.position = pos_;
-        _block_object.GetComponent<SwatBase>().Init(line_index);
+        GameObject _swat_object = GameObjectManager.I.CreateGameObject("Object", "Swat");
+        _swat_object.transform.SetParent(objectRoot);
+        _swat_object.transform.position = pos_;
+        _swat_object.GetComponent<SwatBase>().Init(line_index);
     }
     public enum State
     {

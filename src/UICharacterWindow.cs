@@ -301,7 +301,7 @@ public class UICharacterWindow : UIObjectBase
 				selectedPackageCard.Select(false);
 				package_card.Select(true);
 
-				UserInfoManager.packageId = package_card.pakageId;
+				UserInfoManager.packageId = package_card.packageId;
 				UserInfoManager.SaveUserInfo();
 
 				GameSoundManager.I.PlaySound("FX", string.Format("FX_Select{0}", Random.Range(1, 4)));	
@@ -309,12 +309,12 @@ public class UICharacterWindow : UIObjectBase
 		}
 		else
 		{
-            PackageTable.PackageData package_data = TableManager.packageTable.list.dic[package_card.pakageId];
+            PackageTable.PackageData package_data = TableManager.packageTable.list.dic[package_card.packageId];
             if (UserInfoManager.gold >= package_data.price)
             {
                 // scroll rect pos
 				GameObjectRegistManager.I.GetGameObject("UITouchBlock").SetActive(true);
-                StartCoroutine(SetScrollRectPos(package_card.pakageId, 0.2f, () =>
+                StartCoroutine(SetScrollRectPos(package_card.packageId, 0.2f, () =>
                 {
                     // open
                     GameObject effect = GameObjectManager.I.CreateGameObject("UI", "UIPackageCardOpenEffect");

@@ -33,7 +33,7 @@ public class UIGameOverWindow : UIObjectBase
 
         // Polled every frame so the ad countdown and the buy icon stay current while timeScale is
         // 0.
-        UpdatetAdInfo();
+        UpdateAdInfo();
 
         UpdateEnablePackageCardBuyIcon();
     }
@@ -94,7 +94,7 @@ public class UIGameOverWindow : UIObjectBase
             // Resetting here lets the ad bonus be claimed again each time the window opens.
             _getAdBonusFlag = false;
 
-            UpdatetAdInfo();
+            UpdateAdInfo();
 
             UpdateEnablePackageCardBuyIcon();
         }
@@ -116,9 +116,9 @@ public class UIGameOverWindow : UIObjectBase
             // Set before the reward coroutine so the ad button hides at once.
             _getAdBonusFlag = true;
 
-            AdManager.I.InitRemiainTime();
+            AdManager.I.InitRemainTime();
 
-            UpdatetAdInfo();
+            UpdateAdInfo();
 
             StartCoroutine(GetBonusGold());
         });
@@ -159,7 +159,7 @@ public class UIGameOverWindow : UIObjectBase
     }
 
 
-    private void UpdatetAdInfo()
+    private void UpdateAdInfo()
     {
         if(AdManager.I.IsReady() == false || _getAdBonusFlag)
         {

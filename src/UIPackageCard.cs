@@ -17,9 +17,9 @@ public class UIPackageCard : MonoBehaviour
 	/// <summary>
 	/// Shared by all cards, so selecting one card deselects the card selected before it.
 	/// </summary>
-	private static UIPackageCard _selectpackageCard = null;
+	private static UIPackageCard _selectPackageCard = null;
 
-    public int pakageId { get; private set; }
+    public int packageId { get; private set; }
     public bool isEnable { get; private set; }
 	public bool isOpened { get; private set; }
 	public bool isSelected { get; private set; }
@@ -28,15 +28,15 @@ public class UIPackageCard : MonoBehaviour
 	/// Has to run after the card is parented to the window, because the window is looked up among
 	/// the parents.
 	/// </summary>
-	public void Init(int pakage_id, bool opened_ = false, bool selected_ = false)
+	public void Init(int package_id, bool opened_ = false, bool selected_ = false)
 	{
 		_characterWindow = GetComponentInParent<UICharacterWindow>();
 
-		pakageId = pakage_id;
+		packageId = package_id;
 		isOpened = opened_;
 		isSelected = selected_;
 
-		PackageTable.PackageData package_data = TableManager.packageTable.list.dic[pakageId];
+		PackageTable.PackageData package_data = TableManager.packageTable.list.dic[packageId];
 
 		// front
 		front.sprite = ResourceManager.I.LoadObject<Sprite>(string.Format("Textures/Card/card_{0}", package_data.cardId));
@@ -88,14 +88,14 @@ public class UIPackageCard : MonoBehaviour
 
 		if(isSelected)
 		{
-			if(_selectpackageCard != null && _selectpackageCard != this)
+			if(_selectPackageCard != null && _selectPackageCard != this)
 			{
-				_selectpackageCard.Select(false);
+				_selectPackageCard.Select(false);
 			}
 
-			_selectpackageCard = this;
+			_selectPackageCard = this;
 
-			_characterWindow.SetBg(pakageId);
+			_characterWindow.SetBg(packageId);
 		}
 
         // Animations play only while the card is visible and opened; the selected card moves and

@@ -25,11 +25,11 @@ public class UIRectText : MonoBehaviour
 			uiText.text = value;
 			// Waits a frame before resizing because preferredWidth/Height may not yet reflect the
 			// new text. StartCoroutine fails if this object is inactive.
-			StartCoroutine(SetObjectRectTransformCorutine());
+			StartCoroutine(SetObjectRectTransformCoroutine());
 		}
 	}
 
-	private IEnumerator SetObjectRectTransformCorutine()
+	private IEnumerator SetObjectRectTransformCoroutine()
 	{
 		yield return null;
 		SetObjectRectTransform();

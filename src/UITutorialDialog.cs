@@ -149,13 +149,13 @@ public class UITutorialDialog : UIObjectBase
                 nextPageImage.gameObject.SetActive(false);
             });
 
-            Sequence equence = DOTween.Sequence().SetUpdate(true);
+            Sequence sequence = DOTween.Sequence().SetUpdate(true);
             // The text is swapped at the midpoint, while the description is fully transparent.
-            equence.Append(description.DOFade(0f, 0.15f).OnComplete(() => 
+            sequence.Append(description.DOFade(0f, 0.15f).OnComplete(() => 
             {
                 description.text = TableManager.stringTable.list.dic[stringId].text;
             }));
-            equence.Append(description.DOFade(1f, 0.15f));
+            sequence.Append(description.DOFade(1f, 0.15f));
         }
         else
         {

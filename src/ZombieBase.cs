@@ -89,15 +89,15 @@ public class ZombieBase : MonoBehaviour
 	private void Update_BloodFootprint()
 	{
 		if (!isBloodFootprintMode) return;
-		float blood_particle_count = 1.0f;
+		float blood_red_time = 1.0f;
 		_bloodFootprintTime += Time.deltaTime;
 		// Blood footprints stay fully red for 1 second, then fade to green over 0.5 seconds: at
 		// 1.25 s, ratio = (1.25 - 1.0) / 0.5 = 0.5.
-		if (_bloodFootprintTime >= blood_particle_count) {
-			float ratio = (_bloodFootprintTime - blood_particle_count) / 0.5f;
+		if (_bloodFootprintTime >= blood_red_time) {
+			float ratio = (_bloodFootprintTime - blood_red_time) / 0.5f;
 			if (ratio < 1.0f) {
 				var main = footprintParticle.main;
-				main.startColor = new ParticleSystem.MinMaxGradient(Color.Lerp(_footprintColor_Red[InGameManager.I.pacageData.fieldType], _footprintColor_Green[InGameManager.I.pacageData.fieldType], ratio));
+				main.startColor = new ParticleSystem.MinMaxGradient(Color.Lerp(_footprintColor_Red[InGameManager.I.packageData.fieldType], _footprintColor_Green[InGameManager.I.packageData.fieldType], ratio));
 			}
 			else
 				SetBloodFootprintMode(false);
@@ -264,8 +264,8 @@ public class ZombieBase : MonoBehaviour
 
 	public void EnableFootprintParticle(bool enable_)
 	{
-		var main = footprintParticle.emission;
-		main.enabled = enable_;
+		var emission = footprintParticle.emission;
+		emission.enabled = enable_;
 	}
 
 	/// <summary>
@@ -278,10 +278,10 @@ public class ZombieBase : MonoBehaviour
 		_bloodFootprintTime = 0;
 		var main = footprintParticle.main;
 		if (isBloodFootprintMode) {
-			main.startColor = new ParticleSystem.MinMaxGradient(_footprintColor_Red[InGameManager.I.pacageData.fieldType]);
+			main.startColor = new ParticleSystem.MinMaxGradient(_footprintColor_Red[InGameManager.I.packageData.fieldType]);
 			main.startLifetime = _footprintLifeTime * 2;
 		} else {
-			main.startColor = new ParticleSystem.MinMaxGradient(_footprintColor_Green[InGameManager.I.pacageData.fieldType]);
+			main.startColor = new ParticleSystem.MinMaxGradient(_footprintColor_Green[InGameManager.I.packageData.fieldType]);
 			main.startLifetime = _footprintLifeTime;
 		}
 	}

@@ -67,12 +67,12 @@ public class ServicesTests : GameTest
 		AdManager ads = StartAds();
 		Time.timeScale = 0;
 
-		ads.InitRemiainTime();
+		ads.InitRemainTime();
 		Engine.Run(1f);
 		Assert.InRange(ads.adBonusRemainTime, 178.9f, 179.1f);
 
 		ads.adBonusTime = 0.5f;
-		ads.InitRemiainTime();
+		ads.InitRemainTime();
 		Engine.Run(1f);
 		Assert.Equal(0f, ads.adBonusRemainTime);
 	}

@@ -61,7 +61,7 @@ public class TitleTests : GameTest
 		StartGame(ToTitle, "click Zombie", "wait 1");
 
 		UIPackageCard[] cards = TitleManager.I.characterWindow.GetComponentsInChildren<UIPackageCard>();
-		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, cards.Select(c => c.pakageId));
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, cards.Select(c => c.packageId));
 		Assert.Equal(new[] { -150f, 0f, 150f, -150f, 0f }, cards.Select(c => c.transform.localPosition.x));
 		Assert.Equal(new[] { true, true, false, false, false }, cards.Select(c => c.isOpened));
 
