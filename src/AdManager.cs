@@ -236,7 +236,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     public void Show(Action<AdResult> complete_action)
     {
-        for(int i = 0; i < 3; ++i)
+        for(int i = 0; i < (int)AdType.COUNT; ++i)
         {
             if(IsReady(currentAdType))
             {

@@ -33,7 +33,7 @@ public class BlockBase : MonoBehaviour
 	public SpriteRenderer damageEffect;
 	public NumberText hpText;
 
-	public BlockBase.State state { get; protected set; }
+	public State state { get; protected set; }
 	public int id { get; protected set; }
 	public int hp { get; protected set; }
 	public int lineIndex { get; protected set; }
@@ -122,10 +122,10 @@ public class BlockBase : MonoBehaviour
 			damageEffect.gameObject.SetActive(true);
 
 			// Skips a new punch while one is running so shakes don't stack and drift the pivot.
-			if (!DG.Tweening.DOTween.IsTweening(pivot.transform))
+			if (!DOTween.IsTweening(pivot))
 			{
 				Vector3 dir = (transform.position - attacker_.transform.position).normalized;
-				pivot.transform.DOPunchPosition(dir * 5, 0.5f, 10, 1);
+				pivot.DOPunchPosition(dir * 5, 0.5f, 10, 1);
 			}
 
 			GameSoundManager.I.PlaySound("FX", "FX_BlockDamage");
@@ -206,7 +206,7 @@ public class BlockBase : MonoBehaviour
 		hpText.SetNumber(hp);
 		// Colour fades from white toward red as hp drops relative to the stage: hp 5 at stage 10
 		// gives green and blue 0.5. Stage 0 divides by zero.
-		float grayColor = (float)hp / (float)(int)InGameManager.I.stage;
+		float grayColor = (float)hp / InGameManager.I.stage;
 		Color c = new Color(1.0f, grayColor, grayColor, 1.0f);
 		hpText.SetColor(c);
 	}

@@ -86,7 +86,7 @@ public class GuideLine : MonoBehaviour
 		endPosDist = Vector2.Distance(startPos, endPos);
 
 		lineRenderer.SetPosition(0, startPos);
-		lineRenderer.SetPosition(1, startPos + (Vector2)direction * (endPosDist * 0.5f));
+		lineRenderer.SetPosition(1, startPos + direction * (endPosDist * 0.5f));
 		lineRenderer.SetPosition(2, endPos);
 
 		Vector2 leftStartPos = startPos - normal;

@@ -53,7 +53,7 @@ public class InGameManager : MonoBehaviour
     }
     void Start()
     {
-        packageData = TableManager.packageTable.list.dic[(int)UserInfoManager.packageId];
+        packageData = TableManager.packageTable.list.dic[UserInfoManager.packageId];
         SetStage(1);
         SetCreateZombieCount(1);
         SetGetGold(0);
@@ -168,14 +168,14 @@ public class InGameManager : MonoBehaviour
     {
         // Base block score cycles with the stage: stage 5 gives (5 % 4 + 1) * 100 = 200, stage 7
         // gives 400, so scores repeat every four stages.
-        int _score = ((int)stage % 4 + 1) * 100;
+        int _score = (stage % 4 + 1) * 100;
         int _blockCount = 1;
 
         StageTable.StageData _stageData;
         // Stages past the end of the table reuse the last row, so deep stages keep the final
         // difficulty instead of throwing.
-        if (TableManager.stageTable.list.dic.ContainsKey((int)stage))
-            _stageData = TableManager.stageTable.list.dic[(int)stage];
+        if (TableManager.stageTable.list.dic.ContainsKey(stage))
+            _stageData = TableManager.stageTable.list.dic[stage];
         else
             _stageData = TableManager.stageTable.list.list[TableManager.stageTable.list.list.Count - 1];
         // Roll 0..99 against cumulative weights; with probability {50,30,20} a roll of 65 lands in
@@ -351,7 +351,7 @@ public class InGameManager : MonoBehaviour
                         }
                         else if (Vector2.Distance(Vector2.zero, _dir) > 50)
                         {
-                            Vector3 _pos = objectRoot.transform.position + zombieCreateLocalPos;
+                            Vector3 _pos = objectRoot.position + zombieCreateLocalPos;
                             guideLine.Enable(true, _pos, _dir);
                             mouseLine.gameObject.SetActive(true);
                             mouseLine.SetPosition(0, _mouseStartPos);
@@ -465,7 +465,7 @@ public class InGameManager : MonoBehaviour
                     zombieCreateLocalPos = nextZombieCreateLocalPos;
                     nextZombieCreateLocalPos = Vector3.zero;
                     SetStage(stage + 1);
-                    UserInfoManager.ReportAchievement_Score((int)stage);
+                    UserInfoManager.ReportAchievement_Score(stage);
                     SetState(State.READY);
                 }
                 break;
@@ -502,11 +502,11 @@ public class InGameManager : MonoBehaviour
                     // the game-over window.
                     if (stage > UserInfoManager.bestStage)
                     {
-                        UserInfoManager.bestStage = (int)stage;
+                        UserInfoManager.bestStage = stage;
                         _bestScoreFlag = true;
                     }
                     UserInfoManager.SaveUserInfo();
-                    UserInfoManager.Analytics_GameOver((int)stage, getGold);
+                    UserInfoManager.Analytics_GameOver(stage, getGold);
                     UserInfoManager.ReportLeaderBoard();
                     InGameUIManager.I.gameOverWindow.Enable(true, _bestScoreFlag);
                     SetStep(3);

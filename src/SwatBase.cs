@@ -192,7 +192,7 @@ public class SwatBase : MonoBehaviour
         var particle = GameObjectManager.I.CreateGameObject("Particle", "Particle-Blood");
         particle.transform.SetParent(InGameManager.I.effectRoot);
         particle.transform.position = transform.position;
-        particle.gameObject.SetActive(true);
+        particle.SetActive(true);
 
         var effect = GameObjectManager.I.CreateGameObject("Effect", "BloodEffect");
         effect.transform.SetParent(InGameManager.I.effectRoot);
@@ -282,7 +282,7 @@ public class SwatBase : MonoBehaviour
         for (int i = 0; i < swatList.Count; i++)
         {
             var swat = swatList[i];
-            if (swat.state != SwatBase.State.WAIT) break;
+            if (swat.state != State.WAIT) break;
 
             swat.EnablePointEffect();
         }
@@ -296,7 +296,7 @@ public class SwatBase : MonoBehaviour
         for (int i = 0; i < swatList.Count; i++)
         {
             var swat = swatList[i];
-            if (swat.state != SwatBase.State.WAIT) return false;
+            if (swat.state != State.WAIT) return false;
         }
         return true;
     }

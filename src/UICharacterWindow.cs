@@ -45,9 +45,9 @@ public class UICharacterWindow : UIObjectBase
 		base.Update();
 
 		// Re-syncs the gold label whenever gold changes anywhere, for example after a purchase.
-		if (_gold != (int)UserInfoManager.gold)
+		if (_gold != UserInfoManager.gold)
 		{
-			SetGold((int)UserInfoManager.gold);
+			SetGold(UserInfoManager.gold);
 		}
 	}
 
@@ -66,7 +66,7 @@ public class UICharacterWindow : UIObjectBase
 
         if (isEnable)
         {
-            SetGold((int)UserInfoManager.gold);
+            SetGold(UserInfoManager.gold);
 			playButtonAction = play_button_action;
 
 			// set content size
@@ -78,7 +78,7 @@ public class UICharacterWindow : UIObjectBase
 			scrollRect.content.sizeDelta = new Vector2(0.0f, content_height);
 
             // scroll rect to user package id
-            StartCoroutine(SetScrollRectPos((int)UserInfoManager.packageId));
+            StartCoroutine(SetScrollRectPos(UserInfoManager.packageId));
 
             // Create Package Card
             StartCoroutine(CreatePackageCard());
@@ -167,7 +167,7 @@ public class UICharacterWindow : UIObjectBase
 
 			if (data.Value.isEnable != contain)
 			{
-				data.Value.Enable(scroll_rect.Overlaps(rect));
+				data.Value.Enable(contain);
 			}
 		}
 	}
@@ -295,7 +295,7 @@ public class UICharacterWindow : UIObjectBase
 		if(package_card.isOpened)
 		{
 			// The currently chosen package's card has to exist in the dictionary.
-			UIPackageCard selectedPackageCard = packageCardDic[(int)UserInfoManager.packageId];
+			UIPackageCard selectedPackageCard = packageCardDic[UserInfoManager.packageId];
 			if(selectedPackageCard != package_card)
 			{
 				selectedPackageCard.Select(false);

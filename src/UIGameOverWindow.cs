@@ -44,7 +44,7 @@ public class UIGameOverWindow : UIObjectBase
 
         if (_bestScoreFlag)
         {
-            bestEffectObject.gameObject.SetActive(true);
+            bestEffectObject.SetActive(true);
 
             GameSoundManager.I.PlaySound("FX", "FX_BestScore");
         }
@@ -87,7 +87,7 @@ public class UIGameOverWindow : UIObjectBase
                 gameOverText.gameObject.SetActive(true);
                 bestText.gameObject.SetActive(false);
             }
-            bestEffectObject.gameObject.SetActive(false);
+            bestEffectObject.SetActive(false);
 
             scoreText.text = InGameManager.I.stage.ToString();
 

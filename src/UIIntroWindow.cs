@@ -41,7 +41,7 @@ public class UIIntroWindow : UIObjectBase
 			pageRoot.localPosition = Vector3.zero;
 			nextButton.GetComponent<MultipleImage>().SetImage(1);
 			// Skip is offered only after the intro has been seen once.
-			skipButton.gameObject.SetActive(UserInfoManager.showIntroFlag == 1 ? true : false);
+			skipButton.gameObject.SetActive(UserInfoManager.showIntroFlag == 1);
 			for (int i = 0; i < pageCount; i++)
 				StartCoroutine(CreatePage(i + 1, i * 0.2f));
 		} else {
@@ -74,7 +74,7 @@ public class UIIntroWindow : UIObjectBase
 		// skipped.
 		GameObject prefab = Resources.Load<GameObject>(string.Format("Prefabs/Intro/UIIntro-Page{0:00}", page_));
 		if (prefab != null) {
-			GameObject page = (GameObject)Instantiate(prefab);
+			GameObject page = Instantiate(prefab);
 			page.transform.SetParent(pageRoot);
 			page.transform.localScale = Vector3.one;
 			page.transform.localPosition = new Vector3((page_ - 1) * pageInterval, 0, 0);
@@ -98,7 +98,7 @@ public class UIIntroWindow : UIObjectBase
 			nextButton.transform.parent.DOScale(Vector3.zero, 0.2f)
 					.SetEase(Ease.InBack).SetUpdate(true);
 			// Page n sits at x = (n - 1) * 550, so showing page 3 moves the root to -1100.
-			pageRoot.transform.DOLocalMoveX(-(currentPage - 1) * pageInterval, 0.5f).OnComplete(() => {
+			pageRoot.DOLocalMoveX(-(currentPage - 1) * pageInterval, 0.5f).OnComplete(() => {
 				nextButton.interactable = true;
 				// On the last page the button switches to its finish image; the next click closes
 				// the window.
@@ -106,7 +106,7 @@ public class UIIntroWindow : UIObjectBase
 					nextButton.GetComponent<MultipleImage>().SetImage(0);
 				nextButton.transform.parent.DOBlendableScaleBy(Vector3.one, 0.3f)
 					.SetEase(Ease.OutBack).SetUpdate(true).OnComplete(() => {
-					nextButton.transform.parent.transform.localScale = Vector3.one;
+					nextButton.transform.parent.localScale = Vector3.one;
 				});
 			});
 		} else {

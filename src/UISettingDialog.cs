@@ -119,6 +119,6 @@ public class UISettingDialog : UIObjectBase
 
 	private void UpdateBonusIcon()
 	{
-		bonusIcon.SetActive(UserInfoManager.showIntroFlag == 0 ? true : false);
+		bonusIcon.SetActive(UserInfoManager.showIntroFlag == 0);
 	}
 }

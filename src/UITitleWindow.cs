@@ -99,7 +99,7 @@ public class UITitleWindow : EscapeKeyProcess
 
 	private void UpdateSettingButtonExclamationIcon()
 	{
-		settingButtonExclamationIcon.enabled = UserInfoManager.showIntroFlag == 0 ? true : false;
+		settingButtonExclamationIcon.enabled = UserInfoManager.showIntroFlag == 0;
 	}
 	
 	private void UpdateZombieButtonExclamationIcon()

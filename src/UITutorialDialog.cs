@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DG.Tweening;
 using Evdanix;
 
 /// <summary>

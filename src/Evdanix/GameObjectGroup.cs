@@ -125,9 +125,9 @@ namespace Evdanix
                 for (int i = 0; i < fGameObjectList.Count; ++i)
                 {
                     // Pooling 된 것중 사용이 안된거는 리턴처리
-                    if (fGameObjectList[i].gameObject.activeSelf == false)
+                    if (fGameObjectList[i].activeSelf == false)
                     {
-                        return fGameObjectList[i].gameObject;
+                        return fGameObjectList[i];
                     }
                 }
 

@@ -55,7 +55,7 @@ namespace Evdanix
             {
                 // Keyed by object name at Awake. Duplicate names make Add throw, and renames made
                 // later are not reflected.
-                objectDic.Add(objectList[i].gameObject.name, objectList[i]);
+                objectDic.Add(objectList[i].name, objectList[i]);
             }
         }
 

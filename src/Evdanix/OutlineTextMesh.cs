@@ -40,7 +40,6 @@ namespace Evdanix
                     obj.transform.localScale = new Vector3(1, 1, 1);
 
                     MeshRenderer _mesh = obj.GetComponent<MeshRenderer>();
-                    _mesh = obj.GetComponent<MeshRenderer>();
                     // Each copy gets its own material, cloned from the source renderer's material.
                     _mesh.material = new Material(meshRenderer.material);
                     _mesh.receiveShadows = false;

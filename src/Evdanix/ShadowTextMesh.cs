@@ -49,7 +49,6 @@ namespace Evdanix
                     obj.transform.localScale = new Vector3(1, 1, 1);
 
                     MeshRenderer _mesh = obj.GetComponent<MeshRenderer>();
-                    _mesh = obj.GetComponent<MeshRenderer>();
                     _mesh.material = new Material(meshRenderer.material);
                     _mesh.receiveShadows = false;
                     shadowTextMeshList.Add( obj.GetComponent<TextMesh>());
