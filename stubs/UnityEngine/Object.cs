@@ -58,7 +58,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 		public Transform transform { get; internal set; }
-		public GameObject gameObject { get { return this; } }
 
 		public GameObject() : this("New Game Object") { }
 
